@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater.Tests
+{
+    public class MigrationTests
+    {
+        // The mapping cache reads the mapping once per process, so every test seeds the same mapping.
+        private const string Mapping = "INSERT INTO CategoryMapping VALUES ('A1', '1', 'OLD', 'V10', '2', 'VORCAT'), ('A1', '1', 'OLD', 'V11', '2', 'VORCAT'), ('B1', '1', 'OLD', 'V10', '2', 'VORCAT');";
+
+        internal static void CreateDatabase(string path, string seed)
+        {
+            SqliteConnection.ClearAllPools();
+            File.Delete(path);
+            Execute(path, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "schema.sql")) + Mapping + seed);
+        }
+
+        private static void Execute(string path, string sql)
+        {
+            using (var connection = new SqliteConnection("Data Source=" + path))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = sql;
+                command.ExecuteNonQuery();
+            }
+        }
+
+        private static string Category(int interestId, string code, string norm, bool manual)
+        {
+            return string.Format("INSERT INTO InterestCategoryRefData (InterestCategoryCode, InterestCategoryVersion, InterestCategoryNorm, InterestCategoryTypeCode, {0}) VALUES ('{1}', '{2}', '{3}', '{3}', {4});",
+                manual ? "InterestManuallyIntroducedCategoriesId" : "InterestInterestCategoriesId", code, norm == "VORCAT" ? "2" : "1", norm, interestId);
+        }
+
+        private static List<string> CategoriesOf(int interestId)
+        {
+            var categories = new List<string>();
+            using (var connection = new SqliteConnection("Data Source=community.db"))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = string.Format("SELECT InterestCategoryCode FROM InterestCategoryRefData WHERE InterestInterestCategoriesId = {0} ORDER BY InterestCategoryCode", interestId);
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        categories.Add(reader.GetString(0));
+                    }
+                }
+            }
+            return categories;
+        }
+
+        [Fact]
+        public void MigrationBringsTheCategoriesOfAnInterestToVorcat()
+        {
+            CreateDatabase("community.db", "INSERT INTO Interest VALUES (1);" + Category(1, "V20", "VORCAT", true) + Category(1, "A1", "OLD", true) + Category(1, "X", "OLD", false));
+
+            var output = Process();
+
+            Assert.Equal(new[] { "V10", "V11", "V20" }, CategoriesOf(1));
+            Assert.Contains("2 Categories Found.", output);
+            Assert.Contains("3 Categories Persisted.", output);
+            Assert.Contains("1 Categories Deleted.", output);
+        }
+
+        private static string Process()
+        {
+            var output = new StringWriter();
+            InterestCategoryUpdater.Process(output);
+            return output.ToString();
+        }
+    }
+}

@@ -45,7 +45,7 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater
             {
                 Directory.CreateDirectory(filePath);
             }
-            string fullPath = string.Format("{0}\\{1}.txt", filePath, fileName);
+            string fullPath = Path.Combine(filePath, string.Format("{0}.txt", fileName));
 
             return File.Exists(fullPath) ? new StreamWriter(fullPath, false) : File.CreateText(fullPath);
         }        

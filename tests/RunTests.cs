@@ -27,7 +27,7 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater.T
         public void RunLogHoldsWhatTheConsoleShowed()
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
-            MigrationTests.CreateDatabase(Path.Combine(folder, "community.db"), "INSERT INTO Interest VALUES (1); INSERT INTO InterestCategoryRefData (InterestCategoryCode, InterestCategoryVersion, InterestCategoryNorm, InterestCategoryTypeCode, InterestManuallyIntroducedCategoriesId) VALUES ('A1', '1', 'OLD', 'OLD', 1);");
+            MigrationTests.CreateDatabase(Path.Combine(folder, "community.db"), "INSERT INTO Interest VALUES (1);" + MigrationTests.Category(1, "A1", "OLD", true));
             string log;
 
             var output = Run(folder, out log);

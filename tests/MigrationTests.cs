@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
@@ -15,16 +14,11 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater.T
         {
             SqliteConnection.ClearAllPools();
             File.Delete(path);
-            Execute(path, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "schema.sql")) + Mapping + seed);
-        }
-
-        private static void Execute(string path, string sql)
-        {
             using (var connection = new SqliteConnection("Data Source=" + path))
             {
                 connection.Open();
                 var command = connection.CreateCommand();
-                command.CommandText = sql;
+                command.CommandText = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "schema.sql")) + Mapping + seed;
                 command.ExecuteNonQuery();
             }
         }

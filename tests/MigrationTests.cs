@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using AlneDex.Entities.Community.Interests;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
@@ -31,21 +33,7 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater.T
 
         private static List<string> CategoriesOf(int interestId)
         {
-            var categories = new List<string>();
-            using (var connection = new SqliteConnection("Data Source=community.db"))
-            {
-                connection.Open();
-                var command = connection.CreateCommand();
-                command.CommandText = string.Format("SELECT InterestCategoryCode FROM InterestCategoryRefData WHERE InterestInterestCategoriesId = {0} ORDER BY InterestCategoryCode", interestId);
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        categories.Add(reader.GetString(0));
-                    }
-                }
-            }
-            return categories;
+            return InterestCategoryRefDataGenerated.Repository.ByInterestInterestCategories(interestId).Select(c => c.InterestCategoryCode).OrderBy(c => c).ToList();
         }
 
         [Fact]

@@ -6,8 +6,6 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater
 {
     class MasterDataMigration
     {
-        static TextWriter tw;
-
         static void Main(string[] args)
         {
             TextWriter logger = new CustomTextWriter(new TextWriter[] { Console.Out, CreateWriterInWorkingDirectory("VORCAT Community Mapping Updater") });

@@ -118,12 +118,12 @@ namespace Alnedex.Database.Community.Migration.Categories.VORCATMappingUpdater
             tw.WriteLine(string.Format("{0} Categories Deleted.", numDeleted));
         }
 
-        private static bool ContainsCategory(EntityList<InterestCategoryRefData> interestCategoryToPersist, InterestCategoryRefData newCategory)
+        private static bool ContainsCategory(EntityList<InterestCategoryRefData> categories, InterestCategoryRefData category)
         {
-            return interestCategoryToPersist.Exists(v => string.Equals(v.InterestCategoryCode, newCategory.InterestCategoryCode)
-                                                        && string.Equals(v.InterestCategoryVersion, newCategory.InterestCategoryVersion)
-                                                        && string.Equals(v.InterestCategoryNorm, newCategory.InterestCategoryNorm)
-                                                        && string.Equals(v.InterestCategoryTypeCode, newCategory.InterestCategoryTypeCode));
+            return categories.Exists(v => string.Equals(v.InterestCategoryCode, category.InterestCategoryCode)
+                                         && string.Equals(v.InterestCategoryVersion, category.InterestCategoryVersion)
+                                         && string.Equals(v.InterestCategoryNorm, category.InterestCategoryNorm)
+                                         && string.Equals(v.InterestCategoryTypeCode, category.InterestCategoryTypeCode));
         }
     }
 }
